@@ -134,6 +134,8 @@ namespace Alredor.Ssm.Sdk.Samples.HeatmapPlugin
                             {
                                 heatmapList.BeginUpdate();
                                 heatmapList.Clear();
+                                heatmapList.Columns.Add("start time", 200, HorizontalAlignment.Center);
+                                heatmapList.Columns.Add("end time", 200, HorizontalAlignment.Center);
                                 for (int i = 0; i < startTimeResults.Count; i++)
                                 {
                                     DateTime t = startTimeResults[i];
@@ -141,9 +143,6 @@ namespace Alredor.Ssm.Sdk.Samples.HeatmapPlugin
                                     item.SubItems.Add(endTimeResults[i].ToString());
                                     heatmapList.Items.Add(item);
                                 }
-
-                                heatmapList.Columns.Add("start time", 200, HorizontalAlignment.Center);
-                                heatmapList.Columns.Add("end time", 200, HorizontalAlignment.Center);
 
                                 heatmapList.EndUpdate();
                             }));                            
