@@ -123,12 +123,12 @@ namespace Alredor.Ssm.Sdk.Samples.HeatmapPlugin
                 {                    
                     (new Thread(() =>
                     {
-                        RES_CODE recode = RES_CODE.RES_SUCCESS;
+                        RES_CODE resultCode = RES_CODE.RES_SUCCESS;
 
-                        while ((recode = MediaService.GetHeatmapResult(ref colorResult, ref startTimeResults, ref endTimeResults)) == RES_CODE.RES_IS_MAKING_HEATMAP )
+                        while ((resultCode = MediaService.GetHeatmapResult(ref colorResult, ref startTimeResults, ref endTimeResults)) == RES_CODE.RES_IS_MAKING_HEATMAP )
                             Thread.Sleep(100);
 
-                        if (recode == RES_CODE.RES_SUCCESS)
+                        if (resultCode == RES_CODE.RES_SUCCESS)
                         {
                             this.BeginInvoke(new Action(() =>
                             {
