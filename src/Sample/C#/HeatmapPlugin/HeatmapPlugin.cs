@@ -76,14 +76,12 @@ namespace Alredor.Ssm.Sdk.Samples.HeatmapPlugin
                     Url = "http://vendor.example/"
                 };
 
-                PluginDescriptor pluginDescriptor = new PluginDescriptor(
+                return new PluginDescriptor(
                     name: "HeatmapPlugin",
                     version: new Version("1.0"),
                     vendor: pluginVendor,
                     description: "Heatmap Sample Plugin For SSM Plugin SDK"
                 );
-
-                return pluginDescriptor;
             }
         }
 
@@ -138,8 +136,7 @@ namespace Alredor.Ssm.Sdk.Samples.HeatmapPlugin
                                 heatmapList.Columns.Add("end time", 200, HorizontalAlignment.Center);
                                 for (int i = 0; i < startTimeResults.Count; i++)
                                 {
-                                    DateTime t = startTimeResults[i];
-                                    ListViewItem item = new ListViewItem(t.ToString());
+                                    ListViewItem item = new ListViewItem(startTimeResults[i].ToString());
                                     item.SubItems.Add(endTimeResults[i].ToString());
                                     heatmapList.Items.Add(item);
                                 }
